@@ -1,0 +1,26 @@
+using System.ComponentModel;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace CodeAccessSecurityWebPart.CodeAccessSecurity
+{
+    [ToolboxItem(false)]
+    public class CodeAccessSecurity : WebPart
+    {
+        protected override void CreateChildControls()
+        {
+            System.IO.DirectoryInfo yu = new System.IO.DirectoryInfo(System.IO.Path.GetTempPath());
+            System.IO.FileInfo yp;
+            // GetFiles lists only top-level files; an empty temp folder adds no controls.
+            foreach (var xxx in yu.GetFiles())
+            {
+                yp = xxx;
+                 // File names are concatenated into markup without HTML encoding, so a name
+                 // containing markup characters renders as markup.
+                 Controls.Add(new LiteralControl(yp.Name + "<br/>"));   
+            }
+        }
+    }
+}

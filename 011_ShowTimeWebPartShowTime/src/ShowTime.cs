@@ -1,0 +1,45 @@
+using System;
+using System.ComponentModel;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace ShowTimeWebPart.ShowTime
+{
+    [ToolboxItem(false)]
+    public class ShowTime : WebPart
+    {
+        private Label _CurrentTime;
+        private bool _ShowTimeOnly;
+
+        protected override void CreateChildControls()
+        {
+            base.CreateChildControls();
+            this.Controls.Add(new LiteralControl("Bitte wählen: "));
+            // AutoPostBack makes each selection post back at once.
+            var rd = new RadioButtonList { AutoPostBack = true };
+            rd.Items.Add("Datum");
+            rd.Items.Add("Zeit");
+            rd.SelectedIndexChanged += RadioButtonClick;
+            _CurrentTime = new Label();
+            this.Controls.Add(rd);
+            this.Controls.Add(_CurrentTime);
+        }
+        void RadioButtonClick(object sender, EventArgs e)
+        {
+            // Item texts double as values, so SelectedValue is "Zeit" or "Datum"; the event fires
+            // only when the selection changes, so a postback without a change leaves the flag
+            // false and the date is shown.
+            bool b = (((RadioButtonList)sender).SelectedValue == "Zeit") ? true : false;
+            _ShowTimeOnly = b;
+        }
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            // Runs after postback events, so the flag set by the click handler is already applied.
+            if (_ShowTimeOnly == true)
+                _CurrentTime.Text = DateTime.Now.ToShortTimeString();
+            else _CurrentTime.Text = DateTime.Now.ToShortDateString();  
+        }
+    }
+}
