@@ -17,9 +17,9 @@ namespace CodeAccessSecurityWebPart.CodeAccessSecurity
             foreach (var xxx in yu.GetFiles())
             {
                 yp = xxx;
-                 // File names are concatenated into markup without HTML encoding, so a name
-                 // containing markup characters renders as markup.
-                 Controls.Add(new LiteralControl(yp.Name + "<br/>"));   
+                 // File names are HTML-encoded, so a name containing markup characters renders as
+                 // text.
+                 Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(yp.Name) + "<br/>"));   
             }
         }
     }
