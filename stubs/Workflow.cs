@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -268,7 +269,8 @@ namespace Microsoft.SharePoint.Workflow
         internal SPWorkflowActivationProperties Properties;
         Guid historyListId;
 
-        // Starts the workflow on the item as the current user; returns once it waits or has ended.
+        // Starts the workflow on the item as the current user, in the site's locale; returns once it
+        // waits or has ended.
         internal static void Start(SPListItem item, Type workflowType)
         {
             SPWeb web = item.ParentList.ParentWeb;
@@ -283,7 +285,8 @@ namespace Microsoft.SharePoint.Workflow
             Activity root = (Activity)Activator.CreateInstance(workflowType);
             root.SetRoot(root);
             root.InstanceId = Guid.NewGuid();
-            new Thread(() => workflow.Run(root)) { IsBackground = true }.Start();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            new Thread(() => { Thread.CurrentThread.CurrentCulture = culture; workflow.Run(root); }) { IsBackground = true }.Start();
             workflow.idle.WaitOne();
         }
 
