@@ -5,14 +5,15 @@ using Xunit;
 
 namespace Tests
 {
-    // The host with broken content: a list whose created date can't be read, no list "Städte",
-    // and a task list without the field Angebotspreis.
+    // The host with broken content: a list whose created date can't be read, no lists "Städte"
+    // and "Kunde 123", and a task list without the field Angebotspreis.
     public class BrokenHost : Host
     {
         public BrokenHost() : base(site =>
         {
             site.Elements("list").Single(l => (string)l.Attribute("title") == "Länder").SetAttributeValue("created", "gestern");
             site.Elements("list").Single(l => (string)l.Attribute("title") == "Städte").Remove();
+            site.Elements("list").Single(l => (string)l.Attribute("title") == "Kunde 123").Remove();
             site.Descendants("field").Single(f => (string)f.Attribute("name") == "Angebotspreis").Remove();
         })
         {
@@ -47,6 +48,12 @@ namespace Tests
         public void CitiesPerCountryShowsAMissingList()
         {
             Assert.Contains("Die Liste \"Städte\" ist nicht vorhanden.", host.Part("ALREVIO.CitiesPerCountryWebpart.CitiesPerCountryWebpart"));
+        }
+
+        [Fact]
+        public void EvledexWithoutItsListShowsNoGrid()
+        {
+            Assert.DoesNotContain("<table", host.Part("Evledex.EvledexWebPart.EvledexWebPart"));
         }
 
         [Fact]

@@ -11,12 +11,11 @@ namespace Evledex.EvledexWebPart
         protected void Page_Load(object sender, EventArgs e)
         {
             SPWeb web = SPContext.Current.Web;
-            // TryGetList returns null when no list has this title, and BindToGrid then fails on
-            // myList.Items.
+            // TryGetList returns null when no list has this title; then no grid is bound.
             SPList customerList = web.Lists.TryGetList("Kunde 123");
 
             // Binding only on first load avoids adding the three columns again on each postback.
-            if (!Page.IsPostBack)
+            if (!Page.IsPostBack && customerList != null)
                 BindToGrid(customerList, gridViewCustomers);
         }
 
