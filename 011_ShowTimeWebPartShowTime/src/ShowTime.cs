@@ -10,7 +10,12 @@ namespace ShowTimeWebPart.ShowTime
     public class ShowTime : WebPart
     {
         private Label _CurrentTime;
-        private bool _ShowTimeOnly;
+        // Kept in the view state, so a postback that doesn't change the selection keeps it.
+        private bool _ShowTimeOnly
+        {
+            get { return ViewState["ShowTimeOnly"] as bool? ?? false; }
+            set { ViewState["ShowTimeOnly"] = value; }
+        }
 
         protected override void CreateChildControls()
         {
@@ -28,8 +33,7 @@ namespace ShowTimeWebPart.ShowTime
         void RadioButtonClick(object sender, EventArgs e)
         {
             // Item texts double as values, so SelectedValue is "Zeit" or "Datum"; the event fires
-            // only when the selection changes, so a postback without a change leaves the flag
-            // false and the date is shown.
+            // only when the selection changes, and the flag keeps its value until then.
             bool b = (((RadioButtonList)sender).SelectedValue == "Zeit") ? true : false;
             _ShowTimeOnly = b;
         }
