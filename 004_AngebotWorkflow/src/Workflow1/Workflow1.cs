@@ -39,9 +39,8 @@ namespace AngebotWorkflow.Workflow1
         {
             using (SPSite originalSite = new SPSite(this.workflowProperties.Web.Url))
             {
-                // The web from OpenWeb is not disposed here; only the site is inside the using
-                // block.
-                SPWeb web = originalSite.OpenWeb();
+                // The web from OpenWeb is disposed at the end of the site's using block.
+                using SPWeb web = originalSite.OpenWeb();
                 SPList taskList = web.Lists[this.workflowProperties.TaskListId];
                 String ContentTypeIdString = createTask.ContentTypeId;
                 SPContentTypeId ContentTypeId = new SPContentTypeId(ContentTypeIdString);
