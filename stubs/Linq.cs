@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace Microsoft.SharePoint.Linq
 {
-    public class DataContext
+    public class DataContext : IDisposable
     {
         readonly string url;
         readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
@@ -17,6 +17,9 @@ namespace Microsoft.SharePoint.Linq
         {
             url = requestUrl;
         }
+
+        // Nothing to release: each query opens its own site on the content file.
+        public void Dispose() { }
 
         public EntityList<T> GetList<T>(string listName) where T : new()
         {

@@ -47,6 +47,11 @@ namespace ALREVIO.CitiesPerCountryWebpart
                 // page.
                 Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(ex.Message)));
             }
+            finally
+            {
+                // The drop-down is bound above, so the context isn't needed after Page_Load.
+                _Listen?.Dispose();
+            }
         }
     }
 }
