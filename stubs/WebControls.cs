@@ -15,6 +15,16 @@ namespace Microsoft.SharePoint.WebControls
 {
     public class LayoutsPageBase : Page
     {
+        // Under Mono the abort of Response.End, once a page's catch has swallowed it, is sometimes
+        // not raised again, so the page would render after the ended response; the host renders
+        // nothing then, as it does when the abort ends the request.
+        protected override void Render(HtmlTextWriter writer)
+        {
+            if ((System.Threading.Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
+                System.Threading.Thread.ResetAbort();
+            else
+                base.Render(writer);
+        }
     }
 
     public class SPGridView : GridView
