@@ -11,15 +11,13 @@ namespace CodeAccessSecurityWebPart.CodeAccessSecurity
     {
         protected override void CreateChildControls()
         {
-            System.IO.DirectoryInfo yu = new System.IO.DirectoryInfo(System.IO.Path.GetTempPath());
-            System.IO.FileInfo yp;
+            System.IO.DirectoryInfo tempFolder = new System.IO.DirectoryInfo(System.IO.Path.GetTempPath());
             // GetFiles lists only top-level files; an empty temp folder adds no controls.
-            foreach (var xxx in yu.GetFiles())
+            foreach (var file in tempFolder.GetFiles())
             {
-                yp = xxx;
                  // File names are HTML-encoded, so a name containing markup characters renders as
                  // text.
-                 Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(yp.Name) + "<br/>"));   
+                 Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(file.Name) + "<br/>"));   
             }
         }
     }
