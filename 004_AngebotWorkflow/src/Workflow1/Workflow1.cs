@@ -95,14 +95,14 @@ namespace AngebotWorkflow.Workflow1
         {
             // assess outcome of task
             var cols = workflowProperties.TaskList.Fields;
-            Guid titleFieldId = cols.GetFieldByInternalName("Kundenname").Id;
-            Guid priorityFieldId = cols.GetFieldByInternalName("Angebotspreis").Id;
+            Guid customerFieldId = cols.GetFieldByInternalName("Kundenname").Id;
+            Guid priceFieldId = cols.GetFieldByInternalName("Angebotspreis").Id;
             var modifiedProperties = taskChanged_AfterProperties.ExtendedProperties;
-            string customer = modifiedProperties[titleFieldId] as string;
+            string customer = modifiedProperties[customerFieldId] as string;
             decimal totalOffered;
             // When parsing fails or the price is empty, totalOffered stays 0 and the history shows
             // 0€ rather than stopping the workflow.
-            decimal.TryParse(modifiedProperties[priorityFieldId] as string, out totalOffered);
+            decimal.TryParse(modifiedProperties[priceFieldId] as string, out totalOffered);
             WorkflowResult = string.Format("Der Kunde ist '{0}', die Angebotssumme {1}€", customer, totalOffered);
 
             // flag workflow completion
