@@ -34,8 +34,7 @@ namespace ShowTimeWebPart.ShowTime
         {
             // Item texts double as values, so SelectedValue is "Zeit" or "Datum"; the event fires
             // only when the selection changes, and the flag keeps its value until then.
-            bool b = (((RadioButtonList)sender).SelectedValue == "Zeit") ? true : false;
-            _ShowTimeOnly = b;
+            _ShowTimeOnly = ((RadioButtonList)sender).SelectedValue == "Zeit";
         }
         protected override void OnPreRender(EventArgs e)
         {
